@@ -9,7 +9,9 @@ using System;
 /// StimType, so renumbering these breaks the mixed mode.
 /// </summary>
 public enum StimType {COLORS = 1, GRID_POSITION = 2, IMAGES = 3, NUMBERS =4};
-public enum GameMode{OrderedGridPosition = 0, OrderedOrganicPosition = 1, OrderedNumbers =2, OrderedColors = 3, OrderedEmojis =4, OrderedMixed =5}; 
+public enum GameMode{OrderedGridPosition = 0, OrderedOrganicPosition = 1, OrderedNumbers =2, OrderedColors = 3, OrderedEmojis =4, OrderedMixed =5, ReverseGridPosition = 6, ReverseOrganicPosition = 7, ReverseNumbers = 8, ReverseColors = 9, ReverseEmojis = 10, ReverseMixed = 11, UnorderedGridPosition = 12}; 
+public enum GameState{MEMORIZE, RECALL, TRANSITIONING};
+public enum SceneState{MAIN_MENU, IN_GAME};
 
 /// <summary>
 /// Ordered recall of pictures: shows currentLevel items one at a time, then the player taps the
