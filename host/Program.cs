@@ -24,6 +24,7 @@ public static class Program {
         ["main_menu"] = (typeof(InitialScreenScript), 0),
         ["training_menu"] = (typeof(MainMenuScript), 0),
         ["ReverseTrainingMenu"] = (typeof(ReverseMenuScript), 0),
+        ["UnorderedTrainingMenu"] = (typeof(UnorderedMenuScript), 0),
         ["tutorial"] = (typeof(TutorialScript), 0),
         ["stats_scene"] = (typeof(SIS.UIButtonScene), 0),
         ["custom_game_scene"] = (typeof(CustomGameScript), 0),

@@ -93,7 +93,7 @@ public class CustomGameScript : MonoBehaviour
 			titleText.text = "Mode: Reverse Grid Position";
 			break;
 		case GameMode.ReverseOrganicPosition:
-			titleText.text = "Mode: Reverse Grid Position";
+			titleText.text = "Mode: Reverse Random Positions";
 			break;
 		case GameMode.ReverseNumbers:
 			titleText.text = "Mode: Reverse Numbers";

@@ -31,6 +31,7 @@ public class GameManager : MonoBehaviour {
 
 	//For Ad Public Functions
 	private InterstitialAd interstitial;
+	private BannerView bannerView;
 	private bool loadNewInterstitial;
 
 	void Awake() {
@@ -93,7 +94,16 @@ public class GameManager : MonoBehaviour {
 	}
 
 
+	/// <summary>
+	/// The first call creates a banner at the bottom of the screen and loads it; later calls keep
+	/// that banner.
+	/// </summary>
 	public void RequestBanner() {
+		if (bannerView == null) {
+			string adUnitId = "ca-app-pub-XXXXXXXXXXXXXXXX~XXXXXXXXXX";
+			bannerView = new BannerView(adUnitId, AdSize.Banner, AdPosition.Bottom);
+			bannerView.LoadAd(new AdRequest.Builder().Build());
+		}
 	}
 
 	/// <summary>

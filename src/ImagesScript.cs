@@ -96,8 +96,7 @@ public class ImagesScript : MonoBehaviour {
 						currentLevel = currentLevel + 1;
 					}
 
-					// Custom games never touch saved progress. The keys written here
-					// ("currentEmojis", "emojis") differ from the "images" key read in Start.
+					// Custom games never touch saved progress.
 					if(!isCustomGame){
 						gameManager.SetCurrentLevelPrefs("currentEmojis",currentLevel);
 						if(currentLevel > highestLevel){
@@ -144,8 +143,8 @@ public class ImagesScript : MonoBehaviour {
 			newStimTimerThreshold = gameManager.customTimePerItem;
 			autoChangeLevel = gameManager.customAutoChangeLevel;
 		} else {
-			if(PlayerPrefs.HasKey("images")){
-				highestLevel = PlayerPrefs.GetInt("images");
+			if(PlayerPrefs.HasKey("emojis")){
+				highestLevel = PlayerPrefs.GetInt("emojis");
 			}
 		}
 		levelText.text = "Level "+currentLevel;

@@ -126,7 +126,7 @@ public class ReverseImagesScript : MonoBehaviour
                     levelText.text = "Level " + currentLevel;
                 }
 
-                if (isCustomGame)
+                if (!isCustomGame)
                 {
                     gameManager.SetCurrentLevelPrefs("currentReverseEmojis", currentLevel);
                 }

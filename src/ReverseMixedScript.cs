@@ -194,7 +194,7 @@ public class ReverseMixedScript : MonoBehaviour
                     levelText.text = "Level " + currentLevel;
                 }
 
-                if (isCustomGame)
+                if (!isCustomGame)
                 {
                     gameManager.SetCurrentLevelPrefs("currentReverseMixed", currentLevel);
                 }

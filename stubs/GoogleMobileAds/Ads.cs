@@ -20,4 +20,14 @@ namespace GoogleMobileAds.Api {
         public bool IsLoaded() => loaded;
         public void Show() => Console.WriteLine("[interstitial ad shown]");
     }
+
+    public enum AdSize { Banner }
+
+    public enum AdPosition { Bottom }
+
+    public class BannerView {
+        public BannerView(string adUnitId, AdSize adSize, AdPosition adPosition) { }
+
+        public void LoadAd(AdRequest request) => Console.WriteLine("[banner ad shown]");
+    }
 }
