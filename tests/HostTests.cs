@@ -20,4 +20,15 @@ public class HostTests : Play {
         Assert.Equal(tiles, Enumerable.Range(0, 9).Select(i => Shows($"tileArray[{i}]")));
         Assert.Contains(Assert.Single(colours), tiles);
     }
+
+    [Fact]
+    public void AnUnknownCommandMethodOrObjectPrintsOneLineAndChangesNothing() {
+        Do("StartTrainingButtonPress", "StartGamePress colors_scene");
+        for (int i = 0; i < 10; i++) {
+            foreach (var command in new[] { "fly", "StartGamePress main_menu", "StimButtonPress two", "tap nothing", "wait soon" }) {
+                Assert.Single(Printed(() => Do(command)).Split('\n', StringSplitOptions.RemoveEmptyEntries));
+            }
+        }
+        Assert.Equal("[Memorize 1/1]", Shows("currentStateText"));
+    }
 }

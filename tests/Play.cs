@@ -5,6 +5,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
+// The engine stand-in is static state, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// Boots the game through the host with a PlayerPrefs file of its own, then plays it as a player
 /// does: commands typed to the host, and what the screen shows.
@@ -28,6 +31,19 @@ public abstract class Play : IDisposable {
 
     /// <summary>The index of the visible element of array that shows what.</summary>
     protected static int Index(string array, string what) => Enumerable.Range(0, 9).First(i => Shows($"{array}[{i}]") == what);
+
+    /// <summary>What run prints to standard output.</summary>
+    protected static string Printed(Action run) {
+        var console = Console.Out;
+        var output = new StringWriter();
+        Console.SetOut(output);
+        try {
+            run();
+        } finally {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
 
     protected static void Until(Func<bool> done) {
         for (int frames = 0; !done(); frames++) {
