@@ -106,9 +106,10 @@ public static class Program {
             Engine.RunFrame(FrameTime);
         } while (Engine.SceneName != scene);
         var now = new StringBuilder($"== {Engine.SceneName}\n");
-        foreach (var o in Engine.Objects.Where(o => Describe(o) != null)) {
+        foreach (var o in Engine.Objects) {
+            if (!(Describe(o) is string shown)) continue;
             var at = o.GetComponent<StimButtonScript>() != null ? $" at {o.GetComponent<RectTransform>().anchoredPosition}" : "";
-            now.Append($"{o.name}: {Describe(o)}{at}\n");
+            now.Append($"{o.name}: {shown}{at}\n");
         }
         if (now.ToString() != screen) Console.Write(screen = now.ToString());
     }
