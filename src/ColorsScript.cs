@@ -53,7 +53,8 @@ public class ColorsScript : MonoBehaviour
     public Text currentStateText;
     public GameState currentState;
     /// <summary>
-    /// NonSerialized, so the initializer or the custom level sets the value, never a scene value.
+    /// NonSerialized, so the initializer, the saved or the custom level sets the value, never a
+    /// scene value.
     /// </summary>
     [System.NonSerialized]
     public int currentLevel = 1;
@@ -108,10 +109,14 @@ public class ColorsScript : MonoBehaviour
         }
         else
         {
-            // Only the best level is read back; a normal game always starts at level 1.
+            // A normal game resumes at its saved current level.
             if (PlayerPrefs.HasKey("colors"))
             {
                 highestLevel = PlayerPrefs.GetInt("colors");
+            }
+            if (PlayerPrefs.HasKey("currentColors"))
+            {
+                currentLevel = PlayerPrefs.GetInt("currentColors");
             }
         }
 

@@ -135,8 +135,8 @@ public class ImagesScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		gameManager = GameObject.Find("GameManager").GetComponent<GameManager>();
-		// Custom games take level, pace and auto change from the GameManager; otherwise only the
-		// best level is loaded, and currentLevel keeps its serialized value.
+		// Custom games take level, pace and auto change from the GameManager; otherwise the best
+		// and the current level are loaded, and an unsaved currentLevel keeps its serialized value.
 		if(gameManager.currentIsCustomGame){
 			isCustomGame = true;
 			currentLevel = gameManager.customLevel;
@@ -145,6 +145,9 @@ public class ImagesScript : MonoBehaviour {
 		} else {
 			if(PlayerPrefs.HasKey("emojis")){
 				highestLevel = PlayerPrefs.GetInt("emojis");
+			}
+			if(PlayerPrefs.HasKey("currentEmojis")){
+				currentLevel = PlayerPrefs.GetInt("currentEmojis");
 			}
 		}
 		levelText.text = "Level "+currentLevel;

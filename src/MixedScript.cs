@@ -192,6 +192,9 @@ public class MixedScript : MonoBehaviour {
 			if(PlayerPrefs.HasKey("mixed")){
 				highestLevel = PlayerPrefs.GetInt("mixed");
 			}
+			if(PlayerPrefs.HasKey("currentMixed")){
+				currentLevel = PlayerPrefs.GetInt("currentMixed");
+			}
 		}
 		levelText.text = "Level "+currentLevel;
 

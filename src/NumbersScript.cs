@@ -129,6 +129,9 @@ public class NumbersScript : MonoBehaviour {
 			if (PlayerPrefs.HasKey ("numbers")) {
 				highestLevel = PlayerPrefs.GetInt ("numbers");
 			}
+			if (PlayerPrefs.HasKey ("currentNumbers")) {
+				currentLevel = PlayerPrefs.GetInt ("currentNumbers");
+			}
 		}
 
 		levelText.text = "Level " + currentLevel;

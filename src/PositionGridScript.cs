@@ -126,6 +126,9 @@ public class PositionGridScript : MonoBehaviour
 			if (PlayerPrefs.HasKey ("positiongrid")) {
 				highestLevel = PlayerPrefs.GetInt ("positiongrid");
 			}
+			if (PlayerPrefs.HasKey ("currentPositiongrid")) {
+				currentLevel = PlayerPrefs.GetInt ("currentPositiongrid");
+			}
 		}
 
 		levelText.text = "Level " + currentLevel;
@@ -137,11 +140,12 @@ public class PositionGridScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Unlike the other games this does not change currentState, so it stays RECALL until
+	/// The grid stays on screen during the pause, so TRANSITIONING ignores its taps until
 	/// InitNewLevel runs.
 	/// </summary>
 	void ToInitNewLevel ()
 	{
+		currentState = GameState.TRANSITIONING;
 		toInitNewLevel = true;
 		initLevelTimer = 0;
 		// Clearing previousTile allows the next round's first tile to match the last tile shown.

@@ -131,6 +131,9 @@ public class RememberPatternScript : MonoBehaviour {
 			if (PlayerPrefs.HasKey ("organicposition")) {
 				highestLevel = PlayerPrefs.GetInt ("organicposition");
 			}
+			if (PlayerPrefs.HasKey ("currentOrganicposition")) {
+				currentLevel = PlayerPrefs.GetInt ("currentOrganicposition");
+			}
 		}
 
 		levelText.text = "Level " + currentLevel;
@@ -233,7 +236,7 @@ public class RememberPatternScript : MonoBehaviour {
 						s.GetComponent<Image> ().color = Color.gray;
 					}
 					//randomly turn a button black (n-back number)
-					int randomNumber = Random.Range (0, stimBreadth - 1);
+					int randomNumber = Random.Range (0, stimBreadth);
 
 					//fill down the input storage array
 					numberStorage [currentStimulus] = randomNumber; 
@@ -256,10 +259,8 @@ public class RememberPatternScript : MonoBehaviour {
 
 						//convert button transforms to rects
 						Rect[] rects = new Rect[stimButtonList.Count];
-						// Integer division happens before the float conversion: a 1080-wide screen
-						// gives 1080/350 = 3, not 3.086.
-						float XFactorUnits = Screen.width/350;
-						float YFactorUnits = Screen.height/500;
+						float XFactorUnits = Screen.width/350f;
+						float YFactorUnits = Screen.height/500f;
 						for (int i = 0; i < stimButtonList.Count; i++) {
 							rects [i] = GetWorldRect (stimButtonList [i].GetComponent<RectTransform> ());
 							// Each rect is scaled and shifted by about half its new size, so

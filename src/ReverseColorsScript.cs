@@ -120,6 +120,9 @@ public class ReverseColorsScript : MonoBehaviour
 			if (PlayerPrefs.HasKey ("Reversecolors")) {
 				highestLevel = PlayerPrefs.GetInt ("Reversecolors");
 			}
+			if (PlayerPrefs.HasKey ("currentReverseColors")) {
+				currentLevel = PlayerPrefs.GetInt ("currentReverseColors");
+			}
 		}
 
 		levelText.text = "Level " + currentLevel;

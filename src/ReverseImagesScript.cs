@@ -150,6 +150,9 @@ public class ReverseImagesScript : MonoBehaviour
 			if (PlayerPrefs.HasKey ("ReverseEmojis")) {
 				highestLevel = PlayerPrefs.GetInt ("ReverseEmojis");
 			}
+			if (PlayerPrefs.HasKey ("currentReverseEmojis")) {
+				currentLevel = PlayerPrefs.GetInt ("currentReverseEmojis");
+			}
 		}
 		levelText.text = "Level " + currentLevel;
 

@@ -221,6 +221,10 @@ public class ReverseMixedScript : MonoBehaviour
             {
                 highestLevel = 1;
             }
+            if (PlayerPrefs.HasKey("currentReverseMixed"))
+            {
+                currentLevel = PlayerPrefs.GetInt("currentReverseMixed");
+            }
         }
 		levelText.text = "Level " + currentLevel;
 

@@ -145,6 +145,10 @@ public class ReverseNumbersScript : MonoBehaviour
             {
                 highestLevel = PlayerPrefs.GetInt("ReverseNumbers");
             }
+            if (PlayerPrefs.HasKey("currentReverseNumbers"))
+            {
+                currentLevel = PlayerPrefs.GetInt("currentReverseNumbers");
+            }
         }
         levelText.text = "Level " + currentLevel;
         InitNewLevel();

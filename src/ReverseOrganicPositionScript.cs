@@ -153,6 +153,10 @@ public class ReverseOrganicPositionScript : MonoBehaviour
             {
                 highestLevel = PlayerPrefs.GetInt("organicReverseposition");
             }
+            if (PlayerPrefs.HasKey("currentReverseOrganicposition"))
+            {
+                currentLevel = PlayerPrefs.GetInt("currentReverseOrganicposition");
+            }
         }
         levelText.text = "Level " + currentLevel;
 
@@ -278,7 +282,7 @@ public class ReverseOrganicPositionScript : MonoBehaviour
                         Image image = button.GetComponent<Image>();
                         image.color = Color.gray;
                     }
-                    int randomInt = Random.Range(0, stimBreadth - 1);
+                    int randomInt = Random.Range(0, stimBreadth);
                     numberStorage[currentStimulus] = randomInt;
 
                     Image image2 = stimButtonList[randomInt].GetComponent<Image>();
@@ -301,8 +305,8 @@ public class ReverseOrganicPositionScript : MonoBehaviour
                         Rect[] rectArray = new Rect[stimButtonList.Count];
                         // The rects are scaled by screen size over 350 by 500, then enlarged by
                         // 1.5 to leave a margin between buttons.
-                        float xWidth = Screen.width / 350;
-                        float yWidth = Screen.height / 500;
+                        float xWidth = Screen.width / 350f;
+                        float yWidth = Screen.height / 500f;
                         for (int c = 0; c < stimButtonList.Count; c++)
                         {
                             rectArray[c] = GetWorldRect(stimButtonList[c].GetComponent<RectTransform>());

@@ -135,6 +135,10 @@ public class ReversePositionGridScript : MonoBehaviour
             {
                 highestLevel = PlayerPrefs.GetInt("ReversePositionGrid");
             }
+            if (PlayerPrefs.HasKey("currentReversePositiongrid"))
+            {
+                currentLevel = PlayerPrefs.GetInt("currentReversePositiongrid");
+            }
         }
         levelText.text = "Level " + currentLevel;
         // InitNewLevel runs before the tiles are grayed. The first highlight only comes from
@@ -147,11 +151,11 @@ public class ReversePositionGridScript : MonoBehaviour
     }
 
     /// <summary>
-    /// This mode does not change state, so the tiles stay gray and the state is unchanged during
-    /// the pause.
+    /// The tiles stay gray and on screen during the pause, so TRANSITIONING ignores their taps.
     /// </summary>
     void ToInitNewLevel()
     {
+        currentState = GameState.TRANSITIONING;
         toInitNewLevel = true;
         initLevelTimer = 0;
         previousTile = -1;

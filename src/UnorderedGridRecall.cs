@@ -159,6 +159,10 @@ public class UnorderedGridRecall : MonoBehaviour
             {
                 highestLevel = PlayerPrefs.GetInt("unorderedPositiongrid");
             }
+            if (PlayerPrefs.HasKey("currentUnorderedPositiongrid"))
+            {
+                currentLevel = PlayerPrefs.GetInt("currentUnorderedPositiongrid");
+            }
         }
         levelText.text = "Level " + currentLevel;
         InitNewLevel();
@@ -170,6 +174,7 @@ public class UnorderedGridRecall : MonoBehaviour
 
     void ToInitNewLevel()
     {
+        currentState = GameState.TRANSITIONING;
         toInitNewLevel = true;
         initLevelTimer = 0;
         previousTile = -1;

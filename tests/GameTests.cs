@@ -18,7 +18,7 @@ public class GameTests : Play {
     [InlineData("StartReverseTrainingButtonPress", "ReverseImages_scene", "images", "emojisText", "currentReverseEmojis")]
     [InlineData("StartReverseTrainingButtonPress", "ReverseMixed_scene", "mixed", "mixedText", "currentReverseMixed")]
     [InlineData("StartUnorderedTrainingButtonPress", "UnorderedGridRecall", "grid", "positionsText", "currentUnorderedPositiongrid")]
-    public void RightRoundsAtLevelsOneAndTwoRaiseTheLevelToThreeAndSaveIt(string open, string game, string kind, string bestText, string currentKey) {
+    public void RightRoundsAtLevelsOneAndTwoRaiseTheLevelToThreeWhereTheNextGameResumes(string open, string game, string kind, string bestText, string currentKey) {
         Do(open);
         var menu = Scene;
         Do($"StartGamePress {game}");
@@ -32,6 +32,8 @@ public class GameTests : Play {
         Do("BackButtonPress");
         Assert.Equal(menu, Scene);
         Assert.Equal("Best: 3", Shows(bestText));
+        Do($"StartGamePress {game}");
+        Assert.Equal("Level 3", Shows("levelText"));
     }
 
     [Fact]
@@ -84,11 +86,30 @@ public class GameTests : Play {
         Assert.Equal("custom_game_scene", Scene);
     }
 
-    [Fact]
-    public void TapsOutsideRecallAreIgnored() {
-        Do("StartTrainingButtonPress", "StartGamePress position_grid_scene");
+    [Theory]
+    [InlineData("StartTrainingButtonPress", "position_grid_scene")]
+    [InlineData("StartReverseTrainingButtonPress", "ReverseGridScene")]
+    [InlineData("StartUnorderedTrainingButtonPress", "UnorderedGridRecall")]
+    public void TapsOutsideRecallAreIgnored(string open, string game) {
+        Do(open, $"StartGamePress {game}");
         Do($"StimButtonPress {Index("tileArray", "black")}");
         Assert.Equal(("Level 1", "[Memorize 1/1]"), (Shows("levelText"), Shows("currentStateText")));
+        // The grid stays on screen in the pause after a round, and a tap there counts for nothing.
+        Round("grid");
+        Do("StimButtonPress -1");
+        Assert.Equal("Level 2", Shows("levelText"));
+    }
+
+    [Theory]
+    [InlineData("StartTrainingButtonPress")]
+    [InlineData("StartReverseTrainingButtonPress")]
+    public void EachOfTheMovingButtonsCanBeTheOneToRemember(string open) {
+        Do(open, "CustomOrganicPositionPress");
+        for (int i = 0; i < 149; i++) Do("ChangeLevel true");
+        for (int i = 0; i < 19; i++) Do("ChangeTimePerItem false");
+        Do("StartGame");
+        // 150 items on nine buttons leave one out with odds below one in a million.
+        Assert.Equal(Enumerable.Range(0, 9), Memorise(() => Index("stimButtons", "black")).Distinct().OrderBy(i => i));
     }
 
     [Fact]
