@@ -49,7 +49,7 @@ public static class Program {
     static string screen;
 
     public static void Main() {
-        Boot(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "memory-training", "PlayerPrefs.txt"));
+        Boot(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "memory-training", "PlayerPrefs.txt"));
         string line;
         while ((line = Console.ReadLine()) != null && Execute(line)) { }
         PlayerPrefs.Save();
