@@ -259,15 +259,15 @@ public class RememberPatternScript : MonoBehaviour {
 
 						//convert button transforms to rects
 						Rect[] rects = new Rect[stimButtonList.Count];
-						float XFactorUnits = Screen.width/350f;
-						float YFactorUnits = Screen.height/500f;
+						float xScale = Screen.width/350f;
+						float yScale = Screen.height/500f;
 						for (int i = 0; i < stimButtonList.Count; i++) {
 							rects [i] = GetWorldRect (stimButtonList [i].GetComponent<RectTransform> ());
 							// Each rect is scaled and shifted by about half its new size, so
 							// overlap uses an inflated box around each button.
-							rects [i].width = rects [i].width * XFactorUnits*1.5f;
+							rects [i].width = rects [i].width * xScale*1.5f;
 							rects [i].x = rects [i].x - (rects [i].width / 2) * 1.5f;
-							rects [i].height = rects [i].height * YFactorUnits*1.5f;
+							rects [i].height = rects [i].height * yScale*1.5f;
 							rects [i].y = rects [i].y - (rects [i].height / 2) * 1.5f;
 						}
 

@@ -285,17 +285,17 @@ public class ReverseOrganicPositionScript : MonoBehaviour
                     int randomInt = Random.Range(0, stimBreadth);
                     numberStorage[currentStimulus] = randomInt;
 
-                    Image image2 = stimButtonList[randomInt].GetComponent<Image>();
-                    image2.color = Color.black;
+                    Image chosenImage = stimButtonList[randomInt].GetComponent<Image>();
+                    chosenImage.color = Color.black;
 
-                    bool check = false;
+                    bool validLayout = false;
                     int loopCounter = 0;
                     // Repeatedly scatter all buttons inside x -140..140 and y -240..160 until no
                     // two inflated rects overlap.
-                    while (!check)
+                    while (!validLayout)
                     {
                         loopCounter++;
-                        check = true;
+                        validLayout = true;
                         foreach (GameObject button in stimButtonList)
                         {
                             RectTransform rt = button.GetComponent<RectTransform>();
@@ -305,16 +305,14 @@ public class ReverseOrganicPositionScript : MonoBehaviour
                         Rect[] rectArray = new Rect[stimButtonList.Count];
                         // The rects are scaled by screen size over 350 by 500, then enlarged by
                         // 1.5 to leave a margin between buttons.
-                        float xWidth = Screen.width / 350f;
-                        float yWidth = Screen.height / 500f;
+                        float xScale = Screen.width / 350f;
+                        float yScale = Screen.height / 500f;
                         for (int c = 0; c < stimButtonList.Count; c++)
                         {
                             rectArray[c] = GetWorldRect(stimButtonList[c].GetComponent<RectTransform>());
-                            float xCache = rectArray[c].width;
-                            float yCache = rectArray[c].height;
-                            rectArray[c].width *= xWidth * 1.5f;
+                            rectArray[c].width *= xScale * 1.5f;
                             rectArray[c].x -= rectArray[c].width / 2 * 1.5f;
-                            rectArray[c].height *= yWidth * 1.5f;
+                            rectArray[c].height *= yScale * 1.5f;
                             rectArray[c].y -= rectArray[c].height / 2 * 1.5f;
                         }
 
@@ -326,7 +324,7 @@ public class ReverseOrganicPositionScript : MonoBehaviour
                                 {
                                     if (rectArray[c].Overlaps(rectArray[b]))
                                     {
-                                        check = false;
+                                        validLayout = false;
                                     }
                                 }
                             }
@@ -336,12 +334,12 @@ public class ReverseOrganicPositionScript : MonoBehaviour
                         // overlap, so the frame cannot hang.
                         if (loopCounter > 1000)
                         {
-                            check = true;
+                            validLayout = true;
                             Debug.Log("Emergency escape from while!");
                         }
 
                         // Only an accepted layout is recorded and counts as a shown item.
-                        if (check == true)
+                        if (validLayout)
                         {
                             for (int c = 0; c < stimButtonList.Count; c++)
                             {
@@ -371,10 +369,10 @@ public class ReverseOrganicPositionScript : MonoBehaviour
         Vector3[] corners = new Vector3[4];
 
         rt.GetWorldCorners(corners);
-        Vector3 topLeft = corners[0];
+        Vector3 bottomLeft = corners[0];
 
-        Vector2 scaledSize = new Vector2(rt.rect.size.x, rt.rect.size.y);
+        Vector2 size = new Vector2(rt.rect.size.x, rt.rect.size.y);
 
-        return new Rect(topLeft, scaledSize);
+        return new Rect(bottomLeft, size);
     }
 }
