@@ -182,14 +182,14 @@ public class ReverseImagesScript : MonoBehaviour
         chosenSpriteNumbers.Clear();
         for (int l = 0; l < chosenSprites.Length; l++) {
 			bool foundUnique = false;
-			int ran = 0;
+			int randomNum = 0;
 			while (!foundUnique) {
 				bool isDupe = false;
 				// Rejection sampling over the whole sheet gives stimBreadth distinct sprites per
 				// round.
-				ran = Random.Range (0, sprites.Length);
+				randomNum = Random.Range (0, sprites.Length);
 				foreach (int n in chosenSpriteNumbers) {
-					if (ran == n) {
+					if (randomNum == n) {
 						isDupe = true;
 					}
 				}
@@ -197,8 +197,8 @@ public class ReverseImagesScript : MonoBehaviour
 					foundUnique = true;
 				}
 			}
-			chosenSprites [l] = sprites [ran];
-			chosenSpriteNumbers.Add (ran);
+			chosenSprites [l] = sprites [randomNum];
+			chosenSpriteNumbers.Add (randomNum);
 		}
 
         currentState = GameState.MEMORIZE;
@@ -278,25 +278,25 @@ public class ReverseImagesScript : MonoBehaviour
                     displayImage.gameObject.SetActive(true);
                     
                     newStimTimer = 0f;
-                    int ran_number = -1;
+                    int stimNumber = -1;
                     bool foundUnique = false;
 					while (!foundUnique)
 					{
 						// The int overload of Random.Range excludes the upper bound, so only
 						// indices 0 to stimBreadth-2 are shown. For example, stimBreadth 5 gives 0
 						// to 3.
-						ran_number = Random.Range(0, stimBreadth - 1);
+						stimNumber = Random.Range(0, stimBreadth - 1);
                         // Two equal items in a row would look like one long display, so an
                         // immediate repeat is redrawn.
-                        if (ran_number != previousNumber)
+                        if (stimNumber != previousNumber)
                         {
                             foundUnique = true;
-							previousNumber = ran_number;
+							previousNumber = stimNumber;
                         }
 					}
 
-					stringStorage[currentStimulus] = ran_number;
-                    displayImage.sprite = chosenSprites[ran_number];
+					stringStorage[currentStimulus] = stimNumber;
+                    displayImage.sprite = chosenSprites[stimNumber];
 
                     currentStateText.text = ("[Memorize " + (currentStimulus + 1) + "/" + currentLevel + "]");
                     

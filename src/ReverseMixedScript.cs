@@ -248,14 +248,14 @@ public class ReverseMixedScript : MonoBehaviour
         for (int l = 0; l < chosenSprites.Length; l++)
         {
             bool foundUnique = false;
-            int ran = 0;
+            int randomNum = 0;
             while (!foundUnique)
             {
                 bool isDupe = false;
-                ran = Random.Range(0, sprites.Length);
+                randomNum = Random.Range(0, sprites.Length);
                 foreach (int n in chosenSpriteNumbers)
                 {
-                    if (ran == n)
+                    if (randomNum == n)
                     {
                         isDupe = true;
                     }
@@ -265,8 +265,8 @@ public class ReverseMixedScript : MonoBehaviour
                     foundUnique = true;
                 }
             }
-            chosenSprites[l] = sprites[ran];
-            chosenSpriteNumbers.Add(ran);
+            chosenSprites[l] = sprites[randomNum];
+            chosenSpriteNumbers.Add(randomNum);
         }
 
         for (int i = 0; i < posAndColorInputArray.Length; i++)
@@ -298,14 +298,14 @@ public class ReverseMixedScript : MonoBehaviour
         for (int l = 0; l < chosenSprites.Length; l++)
         {
             bool foundUnique = false;
-            int ran = 0;
+            int randomNum = 0;
             while (!foundUnique)
             {
                 bool isDupe = false;
-                ran = Random.Range(0, sprites.Length);
+                randomNum = Random.Range(0, sprites.Length);
                 foreach (int n in chosenSpriteNumbers)
                 {
-                    if (ran == n)
+                    if (randomNum == n)
                     {
                         isDupe = true;
                     }
@@ -315,8 +315,8 @@ public class ReverseMixedScript : MonoBehaviour
                     foundUnique = true;
                 }
             }
-            chosenSprites[l] = sprites[ran];
-            chosenSpriteNumbers.Add(ran);
+            chosenSprites[l] = sprites[randomNum];
+            chosenSpriteNumbers.Add(randomNum);
         }
         currentState = GameState.MEMORIZE;
         currentStimulus = 0;
@@ -440,41 +440,41 @@ public class ReverseMixedScript : MonoBehaviour
                 {
                     
                     newStimTimer = 0f;
-                    int ran_number = -1;
+                    int stimNumber = -1;
                     bool foundUnique = false;
                     while (!foundUnique)
                     {
                         // The int overload of Random.Range excludes the upper bound: indices run 0
                         // to stimBreadth-2.
-                        ran_number = Random.Range(0, stimBreadth - 1);
-                        if (ran_number != previousNumber)
+                        stimNumber = Random.Range(0, stimBreadth - 1);
+                        if (stimNumber != previousNumber)
                         {
                             foundUnique = true;
-                            previousNumber = ran_number;
+                            previousNumber = stimNumber;
                         }
                     }
 
-                    numberStorage[currentStimulus] = ran_number;
+                    numberStorage[currentStimulus] = stimNumber;
 
                     Debug.Log("Number stim: " + numberStorage[currentStimulus]);
 
-                    int ran_stim = 0;
+                    int typeNumber = 0;
                     bool foundDifferent = false;
                     // Random.Range(1, 5) yields 1 to 4, and the loop stops two items in a row
                     // having the same type.
                     while (!foundDifferent)
                     {
-                        ran_stim = Random.Range(1, 5);
-                        if (ran_stim != previousStimTypeCode) {
+                        typeNumber = Random.Range(1, 5);
+                        if (typeNumber != previousStimTypeCode) {
                             foundDifferent = true;
                         }
                     }
-                    stimTypeArray[currentStimulus] = (StimType)ran_stim;
-                    previousStimTypeCode = ran_stim;
+                    stimTypeArray[currentStimulus] = (StimType)typeNumber;
+                    previousStimTypeCode = typeNumber;
                     colorImage.gameObject.SetActive(false);
-                    foreach (Image go in displayPosGridArray)
+                    foreach (Image display in displayPosGridArray)
                     {
-                        go.gameObject.SetActive(false);
+                        display.gameObject.SetActive(false);
                     }
                     imageImage.gameObject.SetActive(false);
                     displayNumber.gameObject.SetActive(false);
@@ -486,23 +486,23 @@ public class ReverseMixedScript : MonoBehaviour
                             colorImage.gameObject.SetActive(true);
                             // Colour, grid and picture all use the same index, so display arrays
                             // and button arrays need the same order.
-                            colorImage.color = colorArray[ran_number];
+                            colorImage.color = colorArray[stimNumber];
                             break;
                         case StimType.GRID_POSITION:
-                            foreach (Image go in displayPosGridArray)
+                            foreach (Image display in displayPosGridArray)
                             {
-                                go.gameObject.SetActive(true);
-                                go.color = Color.gray;
+                                display.gameObject.SetActive(true);
+                                display.color = Color.gray;
                             }
 
-                            // The grid needs more than ran_number cells. The chosen cell is black
+                            // The grid needs more than stimNumber cells. The chosen cell is black
                             // and the rest are grey.
                             displayPosGridArray[numberStorage[currentStimulus]].color = Color.black;
     
                             break;
                         case StimType.IMAGES:
                             imageImage.gameObject.SetActive(true);
-                            imageImage.sprite = chosenSprites[ran_number];
+                            imageImage.sprite = chosenSprites[stimNumber];
                             break;
                         case StimType.NUMBERS:
                             
