@@ -88,7 +88,7 @@ public class ReverseImagesScript : MonoBehaviour
                 if (currentStimulus > 0)
                 {
                     currentStimulus--;
-                    currentStateText.text = ("[Recall " + (currentStimulus + 1) + "/" + currentLevel + "]");
+                    currentStateText.text = "[Recall " + (currentStimulus + 1) + "/" + currentLevel + "]";
                 } else
                 {
                     if (autoChangeLevel)
@@ -217,7 +217,7 @@ public class ReverseImagesScript : MonoBehaviour
     {
         currentState = GameState.RECALL;
         currentStimulus = stringStorage.Length - 1;
-        currentStateText.text = ("[Recall " + (currentStimulus + 1) + "/" + currentLevel + "]");
+        currentStateText.text = "[Recall " + (currentStimulus + 1) + "/" + currentLevel + "]";
         currentStateText.fontSize = 30;
 
 		// tileArray must have no more than stimBreadth entries, because tile i shows
@@ -298,7 +298,7 @@ public class ReverseImagesScript : MonoBehaviour
 					stringStorage[currentStimulus] = stimNumber;
                     displayImage.sprite = chosenSprites[stimNumber];
 
-                    currentStateText.text = ("[Memorize " + (currentStimulus + 1) + "/" + currentLevel + "]");
+                    currentStateText.text = "[Memorize " + (currentStimulus + 1) + "/" + currentLevel + "]";
                     
                     currentStimulus++;
                 } else

@@ -115,7 +115,7 @@ public class ReverseMixedScript : MonoBehaviour
                 if (currentStimulus > 0)
                 {
                     currentStimulus--;
-                    currentStateText.text = ("[Recall " + (currentStimulus + 1) + "/" + currentLevel + "]");
+                    currentStateText.text = "[Recall " + (currentStimulus + 1) + "/" + currentLevel + "]";
                     // The panel is picked from the type of the item now being asked. This can
                     // differ from the one just answered.
                     switch(stimTypeArray[currentStimulus])
@@ -320,7 +320,7 @@ public class ReverseMixedScript : MonoBehaviour
         }
         currentState = GameState.MEMORIZE;
         currentStimulus = 0;
-        currentStateText.text = ("[Memorize]");
+        currentStateText.text = "[Memorize]";
         // displayNumber is shown at round start and is hidden again when the first item is drawn.
         displayNumber.gameObject.SetActive(true);
         numberStorage = new int[currentLevel];
@@ -345,7 +345,7 @@ public class ReverseMixedScript : MonoBehaviour
         // StartRecall needs currentLevel to be at least 1, because index Length-1 is read from
         // stimTypeArray straight away.
         currentStimulus = numberStorage.Length - 1;
-        currentStateText.text = ("[Recall " + (currentStimulus + 1) + "/" + currentLevel + "]");
+        currentStateText.text = "[Recall " + (currentStimulus + 1) + "/" + currentLevel + "]";
         currentStateText.fontSize = 30;
         displayNumber.gameObject.SetActive(false);
         imageImage.gameObject.SetActive(false);
@@ -513,7 +513,7 @@ public class ReverseMixedScript : MonoBehaviour
                             break;
                     }
 
-                    currentStateText.text = ("[Memorize " + (currentStimulus+1) + "/" + currentLevel + "]");
+                    currentStateText.text = "[Memorize " + (currentStimulus+1) + "/" + currentLevel + "]";
                     
                     currentStimulus++;
                 } else
