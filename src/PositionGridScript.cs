@@ -134,8 +134,8 @@ public class PositionGridScript : MonoBehaviour
 		levelText.text = "Level " + currentLevel;
 
 		InitNewLevel ();
-		foreach (Image i in tileArray) {
-			i.color = Color.gray;
+		foreach (Image tile in tileArray) {
+			tile.color = Color.gray;
 		}
 	}
 
@@ -168,8 +168,8 @@ public class PositionGridScript : MonoBehaviour
 		currentStimulus = 0;
 		currentStateText.fontSize = 30;
 		// Clears the last lit tile so it gives no hint during recall.
-		foreach (Image i in tileArray) {
-			i.color = Color.gray;
+		foreach (Image tile in tileArray) {
+			tile.color = Color.gray;
 		}
 		currentStateText.text = "[Recall 1/" + currentLevel + "]";
 
@@ -212,8 +212,8 @@ public class PositionGridScript : MonoBehaviour
 					newStimTimer = 0;
 
 					//turn all tiles gray
-					foreach (Image i in tileArray) {
-						i.color = Color.gray;
+					foreach (Image tile in tileArray) {
+						tile.color = Color.gray;
 					}
 
 					int randomNumber = -1;
@@ -233,7 +233,7 @@ public class PositionGridScript : MonoBehaviour
 
 					//fill down the storage array
 					numberStorage [currentStimulus] = randomNumber;
-					tileArray [randomNumber].GetComponent<Image> ().color = Color.black;
+					tileArray [randomNumber].color = Color.black;
 					currentStateText.text = "[Memorize " + (currentStimulus + 1) + "/" + currentLevel + "]";
 					currentStimulus++;
 				} else {

@@ -244,17 +244,17 @@ public class ReverseNumbersScript : MonoBehaviour
 
 
                     int stim = -1;
-                    bool check = false;
+                    bool foundRandomNumber = false;
                     // Random.Range with ints excludes the upper bound, so picks fall in
                     // 0..stimBreadth-2. The retry avoids repeating the previous item, so it needs
                     // at least two possible values, meaning stimBreadth of 3 or more, or it never
                     // ends.
-                    while (!check)
+                    while (!foundRandomNumber)
                     {
                         stim = Random.Range(0, stimBreadth - 1);
                         if (stim != previousNumber)
                         {
-                            check = true;
+                            foundRandomNumber = true;
                             previousNumber = stim;
                         }
                     }

@@ -228,21 +228,21 @@ public class ReversePositionGridScript : MonoBehaviour
                     }
 
                     int stim = 0;
-                    bool check = false;
+                    bool foundRandomTile = false;
                     // Picks fall in 0..stimBreadth-2 because the int upper bound is excluded. This
                     // avoids the tile just shown, so at least two candidates are needed or the
                     // loop never ends.
-                    while (!check)
+                    while (!foundRandomTile)
                     {
                         stim = Random.Range(0, stimBreadth - 1);
                         if (stim != previousTile)
                         {
-                            check = true;
+                            foundRandomTile = true;
                             previousTile = stim;
                         }
                     }
                     numberStorage[currentStimulus] = stim;
-                    tileArray[stim].GetComponent<Image>().color = Color.black;
+                    tileArray[stim].color = Color.black;
                     currentStateText.text = "[Memorize " + (currentStimulus + 1) + "/" + currentLevel + "]";
                     currentStimulus++;
                 }

@@ -59,17 +59,17 @@ public class UnorderedGridRecall : MonoBehaviour
     /// </summary>
     bool DoesStorageContainNumber(int buttonNo)
     {
-        bool check = false;
+        bool found = false;
         int assignedIndex = 0;
         for (int a = 0; a < numberStorage.Count; a++)
         {
             if (numberStorage[a] == buttonNo)
             {
-                check = true;
+                found = true;
                 assignedIndex = a;
             }
         }
-        if (check)
+        if (found)
         {
             numberStorage.RemoveAt(assignedIndex);
             return true;
@@ -248,20 +248,20 @@ public class UnorderedGridRecall : MonoBehaviour
                     }
 
                     int stim = 0;
-                    bool check = false;
+                    bool foundRandomTile = false;
                     // Only back-to-back repeats are blocked. The same tile can appear again later
                     // in the round, and each appearance is stored as its own entry.
-                    while (!check)
+                    while (!foundRandomTile)
                     {
                         stim = Random.Range(0, stimBreadth - 1);
                         if (stim != previousTile)
                         {
-                            check = true;
+                            foundRandomTile = true;
                             previousTile = stim;
                         }
                     }
                     numberStorage.Add(stim);
-                    tileArray[stim].GetComponent<Image>().color = Color.black;
+                    tileArray[stim].color = Color.black;
                     currentStateText.text = "[Memorize " + (currentStimulus + 1) + "/" + currentLevel + "]";
                     currentStimulus++;
                 }
