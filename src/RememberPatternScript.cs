@@ -253,8 +253,7 @@ public class RememberPatternScript : MonoBehaviour {
 
 						//set random location to the buttons
 						foreach (GameObject s in stimButtonList) {
-							RectTransform sTransform = s.GetComponent<RectTransform>();
-							sTransform.anchoredPosition = new Vector2 (Random.Range (-140, 140), Random.Range (-240, 160));
+							s.GetComponent<RectTransform>().anchoredPosition = new Vector2 (Random.Range (-140, 140), Random.Range (-240, 160));
 						}
 
 						//convert button transforms to rects

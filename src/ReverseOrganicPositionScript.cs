@@ -86,8 +86,7 @@ public class ReverseOrganicPositionScript : MonoBehaviour
                     // sits where the player saw it lit.
                     for (int c = 0; c < stimButtonList.Count; c++)
                     {
-                        RectTransform rt = stimButtonList[c].GetComponent<RectTransform>();
-                        rt.anchoredPosition = vectStorage[currentStimulus][c];
+                        stimButtonList[c].GetComponent<RectTransform>().anchoredPosition = vectStorage[currentStimulus][c];
                     }
                 }
                 else
@@ -169,8 +168,7 @@ public class ReverseOrganicPositionScript : MonoBehaviour
             stimButtonList.Add(go);
             go.transform.SetParent(canvasTransform);
             go.GetComponent<StimButtonScript>().buttonNumber = c;
-            RectTransform rt = go.GetComponent<RectTransform>();
-            rt.anchoredPosition = Vector2.one * 1000;
+            go.GetComponent<RectTransform>().anchoredPosition = Vector2.one * 1000;
             Button b = go.GetComponent<Button>();
             b.onClick.AddListener(() =>
             {
@@ -192,8 +190,7 @@ public class ReverseOrganicPositionScript : MonoBehaviour
 
         for (int c = 0; c < stimButtonList.Count; c++)
         {
-            RectTransform rt = stimButtonList[c].GetComponent<RectTransform>();
-            rt.anchoredPosition = Vector2.one * 1000;
+            stimButtonList[c].GetComponent<RectTransform>().anchoredPosition = Vector2.one * 1000;
         }
     }
 
@@ -226,14 +223,12 @@ public class ReverseOrganicPositionScript : MonoBehaviour
         currentStateText.fontSize = 30;
         foreach (GameObject go in stimButtonList)
         {
-            Image image = go.GetComponent<Image>();
-            image.color = Color.gray;
+            go.GetComponent<Image>().color = Color.gray;
         }
 
         for (int c = 0; c < stimButtonList.Count; c++)
         {
-            RectTransform rt = stimButtonList[c].GetComponent<RectTransform>();
-            rt.anchoredPosition = vectStorage[currentStimulus][c];
+            stimButtonList[c].GetComponent<RectTransform>().anchoredPosition = vectStorage[currentStimulus][c];
         }
     }
 
@@ -279,14 +274,12 @@ public class ReverseOrganicPositionScript : MonoBehaviour
                     // modes, the same button may be chosen twice in a row here.
                     foreach (GameObject button in stimButtonList)
                     {
-                        Image image = button.GetComponent<Image>();
-                        image.color = Color.gray;
+                        button.GetComponent<Image>().color = Color.gray;
                     }
                     int randomInt = Random.Range(0, stimBreadth);
                     numberStorage[currentStimulus] = randomInt;
 
-                    Image chosenImage = stimButtonList[randomInt].GetComponent<Image>();
-                    chosenImage.color = Color.black;
+                    stimButtonList[randomInt].GetComponent<Image>().color = Color.black;
 
                     bool validLayout = false;
                     int loopCounter = 0;
@@ -298,8 +291,7 @@ public class ReverseOrganicPositionScript : MonoBehaviour
                         validLayout = true;
                         foreach (GameObject button in stimButtonList)
                         {
-                            RectTransform rt = button.GetComponent<RectTransform>();
-                            rt.anchoredPosition = new Vector2(Random.Range(-140, 140), Random.Range(-240, 160));
+                            button.GetComponent<RectTransform>().anchoredPosition = new Vector2(Random.Range(-140, 140), Random.Range(-240, 160));
                         }
 
                         Rect[] rectArray = new Rect[stimButtonList.Count];
@@ -343,8 +335,7 @@ public class ReverseOrganicPositionScript : MonoBehaviour
                         {
                             for (int c = 0; c < stimButtonList.Count; c++)
                             {
-                                RectTransform rt = stimButtonList[c].GetComponent<RectTransform>();
-                                vectStorage[currentStimulus][c] = rt.anchoredPosition;
+                                vectStorage[currentStimulus][c] = stimButtonList[c].GetComponent<RectTransform>().anchoredPosition;
                             }
 
                             currentStateText.text = "[Memorize " + (currentStimulus + 1) + "/" + currentLevel + "]";
