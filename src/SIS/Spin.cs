@@ -9,9 +9,9 @@ namespace SIS {
         public float rotationsPerSecond = 0.1f;
 
         private void Update() {
-            Vector3 lang = this.transform.localEulerAngles;
-            lang.z -= rotationsPerSecond * 360 * Time.deltaTime;
-            this.transform.localEulerAngles = lang;
+            Vector3 angles = this.transform.localEulerAngles;
+            angles.z -= rotationsPerSecond * 360 * Time.deltaTime;
+            this.transform.localEulerAngles = angles;
         }
     }
 }
